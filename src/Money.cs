@@ -18,7 +18,7 @@ public class Money : MonoBehaviour
     void Update()
     {
         transform.Rotate(0, 0, rot * Time.deltaTime);
-        transform.Translate(speed*Time.deltaTime*Vector3.down);
+        transform.Translate(speed*Time.deltaTime*Vector3.down, Space.World);
         if (transform.position.y < -10f) Destroy(gameObject);
         speed += 10 * Time.deltaTime;
     }

@@ -306,7 +306,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(float f, Vector3 v) => new Vector3(f * v.x, f * v.y, f * v.z);
-        public static Vector3 operator *(Vector3 v, float f) => f * v;
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 

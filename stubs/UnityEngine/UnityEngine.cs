@@ -20,7 +20,7 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             time += deltaTime;
-            var all = objects.SelectMany(o => o.components).ToList();
+            var all = Components();
             foreach (var c in all.Where(c => c.Live && !c.started))
             {
                 c.started = true;
@@ -34,14 +34,19 @@ namespace UnityEngine
 
         internal static void Wake()
         {
-            foreach (var c in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList())
+            foreach (var c in Components().Where(c => c.Live && !c.awoken))
             {
-                if (!c.awoken && !c.destroyed)
-                {
-                    c.awoken = true;
-                    c.Send("Awake");
-                }
+                c.awoken = true;
+                c.Send("Awake");
             }
+        }
+
+        /// <summary>
+        /// A snapshot, so messages may add or destroy objects while it is walked.
+        /// </summary>
+        internal static List<Component> Components()
+        {
+            return objects.SelectMany(o => o.components).ToList();
         }
     }
 
@@ -90,7 +95,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            return Engine.Components().Where(c => c.Live).OfType<T>().FirstOrDefault();
         }
     }
 

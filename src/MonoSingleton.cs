@@ -50,7 +50,10 @@ public class MonoSingleton<T>:MonoBehaviour where T:MonoBehaviour
     {
         Debug.Log("Destroy " + typeof(T));
         // Clearing lets the next Instance call locate or create a replacement.
-        instance = null;
+        if (instance == this as T)
+        {
+            instance = null;
+        }
     }
 
 }

@@ -6,8 +6,8 @@ public class TextHint : MonoBehaviour
 {
     Text lbl;
     public Vector3 scale;
-    float s = 1;
-    float a = 1;
+    float size = 1;
+    float alpha = 1;
     // Start is called before the first frame update
     void Start()
     {
@@ -18,14 +18,14 @@ public class TextHint : MonoBehaviour
     void Update()
     {
         var c = lbl.color;
-        c.a = a;
+        c.a = alpha;
         lbl.color = c;
-        transform.localScale = s * scale;
-        // Each second s grows by 2 and alpha falls by 1, so a hint lasts about one second and ends
-        // near three times its size.
-        s += 2 * Time.deltaTime;
-        a -= Time.deltaTime;
-        if (a <= 0)
+        transform.localScale = size * scale;
+        // Each second size grows by 2 and alpha falls by 1, so a hint lasts about one second and ends
+        // near three times its base scale.
+        size += 2 * Time.deltaTime;
+        alpha -= Time.deltaTime;
+        if (alpha <= 0)
         {
             Destroy(gameObject);
         }
@@ -49,7 +49,7 @@ public class TextHint : MonoBehaviour
         (o.transform as RectTransform).sizeDelta = Vector2.zero;
         o.transform.localScale = orig.transform.localScale;
         o.color = c;
-        // Base scale captured here; Update multiplies it by the growing s.
+        // Base scale captured here; Update multiplies it by the growing size.
         t.scale = o.transform.localScale;
         o.gameObject.SetActive(true);
     }

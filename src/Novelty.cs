@@ -6,10 +6,10 @@ public class Novelty : MonoBehaviour
     /// <summary>
     /// Passing true also activates the particle system's object; false leaves it unchanged.
     /// </summary>
-    public void Activate(bool b = false)
+    public void Activate(bool withParticles = false)
     {
         gameObject.SetActive(true);
-        if (b)
+        if (withParticles)
         {
             ps.gameObject.SetActive(true);
         }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The jobs of shared/jobs.md on the example's scene. The tests share the stand-in's scene and the
+/// The game's jobs, run on the example's scene. The tests share the stand-in's scene and the
 /// singletons' statics, so they stay in this one class and run one at a time.
 /// </summary>
 public class Jobs
